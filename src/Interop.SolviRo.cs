@@ -256,6 +256,18 @@ namespace SolviRo
             }
         }
 
+        event _IHPDeviceEnumeratorEvents_OnEnumProgressEventHandler _IHPDeviceEnumeratorEvents_Event.OnEnumProgress
+        {
+            add { this.add_OnEnumProgress(value); }
+            remove { this.remove_OnEnumProgress(value); }
+        }
+
+        event _IHPDeviceEnumeratorEvents_OnEnumCompletedEventHandler _IHPDeviceEnumeratorEvents_Event.OnEnumCompleted
+        {
+            add { this.add_OnEnumCompleted(value); }
+            remove { this.remove_OnEnumCompleted(value); }
+        }
+
         public _IHPDeviceEnumeratorEvents_EventProvider(object container)
         {
             // Throws InvalidCastException here if the source object does not implement
@@ -479,6 +491,18 @@ namespace SolviRo
             }
         }
 
+        event _IPrinterInstallationCoreEvents_OnDownloadProgressEventHandler _IPrinterInstallationCoreEvents_Event.OnDownloadProgress
+        {
+            add { this.add_OnDownloadProgress(value); }
+            remove { this.remove_OnDownloadProgress(value); }
+        }
+
+        event _IPrinterInstallationCoreEvents_OnDownloadCompletedEventHandler _IPrinterInstallationCoreEvents_Event.OnDownloadCompleted
+        {
+            add { this.add_OnDownloadCompleted(value); }
+            remove { this.remove_OnDownloadCompleted(value); }
+        }
+
         public _IPrinterInstallationCoreEvents_EventProvider(object container)
         {
             this.m_ConnectionPointContainer = (IConnectionPointContainer) container;
@@ -692,6 +716,18 @@ namespace SolviRo
                     System.Threading.Monitor.Exit(this);
                 }
             }
+        }
+
+        event _IDeviceEnumeratorEvents_OnEnumerationProgressEventHandler _IDeviceEnumeratorEvents_Event.OnEnumerationProgress
+        {
+            add { this.add_OnEnumerationProgress(value); }
+            remove { this.remove_OnEnumerationProgress(value); }
+        }
+
+        event _IDeviceEnumeratorEvents_OnEnumerationCompletedEventHandler _IDeviceEnumeratorEvents_Event.OnEnumerationCompleted
+        {
+            add { this.add_OnEnumerationCompleted(value); }
+            remove { this.remove_OnEnumerationCompleted(value); }
         }
 
         public _IDeviceEnumeratorEvents_EventProvider(object container)
@@ -912,6 +948,18 @@ namespace SolviRo
             }
         }
 
+        event _INetworkInfoEvents_OnNetworkChangedEventHandler _INetworkInfoEvents_Event.OnNetworkChanged
+        {
+            add { this.add_OnNetworkChanged(value); }
+            remove { this.remove_OnNetworkChanged(value); }
+        }
+
+        event _INetworkInfoEvents_OnInternetConnChangedEventHandler _INetworkInfoEvents_Event.OnInternetConnChanged
+        {
+            add { this.add_OnInternetConnChanged(value); }
+            remove { this.remove_OnInternetConnChanged(value); }
+        }
+
         public _INetworkInfoEvents_EventProvider(object container)
         {
             this.m_ConnectionPointContainer = (IConnectionPointContainer) container;
@@ -1040,6 +1088,12 @@ namespace SolviRo
                     System.Threading.Monitor.Exit(this);
                 }
             }
+        }
+
+        event _IHardwareDiagnosticCoreEvents_OnActionCompletedEventHandler _IHardwareDiagnosticCoreEvents_Event.OnActionCompleted
+        {
+            add { this.add_OnActionCompleted(value); }
+            remove { this.remove_OnActionCompleted(value); }
         }
 
         public _IHardwareDiagnosticCoreEvents_EventProvider(object container)
