@@ -276,10 +276,21 @@ namespace SolviRo
         }
 
         /// <summary>
-        /// Only suppresses finalization. Connections are released only by the remove methods.
+        /// Unadvises every helper still attached and releases the connection point, as the removal
+        /// of the last handler does, then suppresses finalization.
         /// </summary>
         public void Dispose()
         {
+            if (this.m_ConnectionPoint != null)
+            {
+                foreach (_IHPDeviceEnumeratorEvents_SinkHelper helper in this.m_aEventSinkHelpers)
+                {
+                    this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                }
+                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                this.m_ConnectionPoint = null;
+                this.m_aEventSinkHelpers = null;
+            }
             GC.SuppressFinalize(this);
         }
     }
@@ -510,6 +521,16 @@ namespace SolviRo
 
         public void Dispose()
         {
+            if (this.m_ConnectionPoint != null)
+            {
+                foreach (_IPrinterInstallationCoreEvents_SinkHelper helper in this.m_aEventSinkHelpers)
+                {
+                    this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                }
+                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                this.m_ConnectionPoint = null;
+                this.m_aEventSinkHelpers = null;
+            }
             GC.SuppressFinalize(this);
         }
     }
@@ -737,6 +758,16 @@ namespace SolviRo
 
         public void Dispose()
         {
+            if (this.m_ConnectionPoint != null)
+            {
+                foreach (_IDeviceEnumeratorEvents_SinkHelper helper in this.m_aEventSinkHelpers)
+                {
+                    this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                }
+                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                this.m_ConnectionPoint = null;
+                this.m_aEventSinkHelpers = null;
+            }
             GC.SuppressFinalize(this);
         }
     }
@@ -967,6 +998,16 @@ namespace SolviRo
 
         public void Dispose()
         {
+            if (this.m_ConnectionPoint != null)
+            {
+                foreach (_INetworkInfoEvents_SinkHelper helper in this.m_aEventSinkHelpers)
+                {
+                    this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                }
+                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                this.m_ConnectionPoint = null;
+                this.m_aEventSinkHelpers = null;
+            }
             GC.SuppressFinalize(this);
         }
     }
@@ -1103,6 +1144,16 @@ namespace SolviRo
 
         public void Dispose()
         {
+            if (this.m_ConnectionPoint != null)
+            {
+                foreach (_IHardwareDiagnosticCoreEvents_SinkHelper helper in this.m_aEventSinkHelpers)
+                {
+                    this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                }
+                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                this.m_ConnectionPoint = null;
+                this.m_aEventSinkHelpers = null;
+            }
             GC.SuppressFinalize(this);
         }
     }
