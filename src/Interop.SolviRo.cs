@@ -28,11 +28,11 @@ namespace SolviRo
         /// event, and calls that arrive before the delegate is assigned. An exception thrown by the
         /// handler reaches the native caller as a failure HRESULT.
         /// </summary>
-        public void OnEnumProgress(int a)
+        public void OnEnumProgress(int progress)
         {
             if (this.m_OnEnumProgressDelegate != null)
             {
-                this.m_OnEnumProgressDelegate(a);
+                this.m_OnEnumProgressDelegate(progress);
             }
         }
 
@@ -305,11 +305,11 @@ namespace SolviRo
         public _IPrinterInstallationCoreEvents_OnDownloadCompletedEventHandler m_OnDownloadCompletedDelegate;
         public int m_dwCookie;
 
-        public void OnDownloadProgress(int a)
+        public void OnDownloadProgress(int lProgress)
         {
             if (this.m_OnDownloadProgressDelegate != null)
             {
-                this.m_OnDownloadProgressDelegate(a);
+                this.m_OnDownloadProgressDelegate(lProgress);
             }
         }
 
@@ -542,11 +542,11 @@ namespace SolviRo
         public _IDeviceEnumeratorEvents_OnEnumerationCompletedEventHandler m_OnEnumerationCompletedDelegate;
         public int m_dwCookie;
 
-        public void OnEnumerationProgress(int a)
+        public void OnEnumerationProgress(int progress)
         {
             if (this.m_OnEnumerationProgressDelegate != null)
             {
-                this.m_OnEnumerationProgressDelegate(a);
+                this.m_OnEnumerationProgressDelegate(progress);
             }
         }
 
@@ -782,19 +782,19 @@ namespace SolviRo
         /// <summary>
         /// The enum value from the native source is passed through unchanged.
         /// </summary>
-        public void OnNetworkChanged(NETWORK_CONN_TYPE a)
+        public void OnNetworkChanged(NETWORK_CONN_TYPE state)
         {
             if (this.m_OnNetworkChangedDelegate != null)
             {
-                this.m_OnNetworkChangedDelegate(a);
+                this.m_OnNetworkChangedDelegate(state);
             }
         }
 
-        public void OnInternetConnChanged(INTERNET_CONNECT a)
+        public void OnInternetConnChanged(INTERNET_CONNECT state)
         {
             if (this.m_OnInternetConnChangedDelegate != null)
             {
-                this.m_OnInternetConnChangedDelegate(a);
+                this.m_OnInternetConnChangedDelegate(state);
             }
         }
 
@@ -1021,11 +1021,11 @@ namespace SolviRo
         /// <summary>
         /// The int from the native source is passed to the handler as is.
         /// </summary>
-        public void OnActionCompleted(int a)
+        public void OnActionCompleted(int result)
         {
             if (this.m_OnActionCompletedDelegate != null)
             {
-                this.m_OnActionCompletedDelegate(a);
+                this.m_OnActionCompletedDelegate(result);
             }
         }
 
