@@ -71,9 +71,8 @@ namespace SolviRo
         private void Init()
         {
             IConnectionPoint point;
-            // The 16 bytes use the layout Guid(byte[]) expects, with the first three fields
-            // little-endian, and identify the connection point asked for below.
-            Guid guid = new Guid(new byte[] { 0x2d, 0x24, 0xcf, 60, 0x49, 0xca, 0xae, 0x41, 0x86, 0x8a, 0x8b, 0x2b, 0xb5, 0xeb, 0xff, 160 });
+            // The source interface's IID identifies the connection point asked for below.
+            Guid guid = typeof(_IHPDeviceEnumeratorEvents).GUID;
             // If the container has no such connection point, the failing HRESULT surfaces as an
             // exception. Then neither field is assigned and the add that called Init fails before
             // advising anything.
@@ -342,8 +341,8 @@ namespace SolviRo
         private void Init()
         {
             IConnectionPoint point;
-            // Connection point interface ID, in the byte layout Guid(byte[]) expects.
-            Guid guid = new Guid(new byte[] { 0xc4, 0xfb, 0x40, 0xcf, 0xb5, 0x31, 0xaf, 0x4e, 0x9d, 0xf9, 30, 0x29, 0x44, 0x91, 0x34, 0xeb });
+            // Connection point interface ID.
+            Guid guid = typeof(_IPrinterInstallationCoreEvents).GUID;
             this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
             this.m_ConnectionPoint = point;
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -579,8 +578,8 @@ namespace SolviRo
         private void Init()
         {
             IConnectionPoint point;
-            // Connection point interface ID, in Guid(byte[]) layout.
-            Guid guid = new Guid(new byte[] { 0x27, 0x90, 0xd7, 0xda, 0xac, 210, 0x4f, 0x4f, 0x8b, 0xc5, 0xc5, 0x2d, 0x2d, 0x75, 0x57, 0xf4 });
+            // Connection point interface ID.
+            Guid guid = typeof(_IDeviceEnumeratorEvents).GUID;
             this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
             this.m_ConnectionPoint = point;
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -819,8 +818,8 @@ namespace SolviRo
         private void Init()
         {
             IConnectionPoint point;
-            // Connection point interface ID, in Guid(byte[]) layout.
-            Guid guid = new Guid(new byte[] { 0x7f, 0xeb, 0xf2, 170, 0x77, 0xdd, 0xd3, 0x43, 160, 0x9f, 0xf4, 0x3b, 7, 0xe1, 0x2f, 0xd1 });
+            // Connection point interface ID.
+            Guid guid = typeof(_INetworkInfoEvents).GUID;
             this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
             this.m_ConnectionPoint = point;
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
@@ -1049,8 +1048,8 @@ namespace SolviRo
         private void Init()
         {
             IConnectionPoint point;
-            // Connection point interface ID, in Guid(byte[]) layout.
-            Guid guid = new Guid(new byte[] { 0x91, 1, 0x1c, 0xa1, 0x62, 0x79, 0x88, 0x41, 0xbd, 0x53, 0x84, 0x7c, 0xf9, 0x42, 0x9f, 0x99 });
+            // Connection point interface ID.
+            Guid guid = typeof(_IHardwareDiagnosticCoreEvents).GUID;
             this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
             this.m_ConnectionPoint = point;
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
