@@ -70,14 +70,12 @@ namespace SolviRo
         /// </summary>
         private void Init()
         {
-            IConnectionPoint point;
             // The source interface's IID identifies the connection point asked for below.
             Guid guid = typeof(_IHPDeviceEnumeratorEvents).GUID;
             // If the container has no such connection point, the failing HRESULT surfaces as an
-            // exception. Then neither field is assigned and the add that called Init fails before
+            // exception. Then both fields stay null and the add that called Init fails before
             // advising anything.
-            this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
-            this.m_ConnectionPoint = point;
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out this.m_ConnectionPoint);
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 
@@ -98,12 +96,10 @@ namespace SolviRo
                     this.Init();
                 }
                 _IHPDeviceEnumeratorEvents_SinkHelper helper = new _IHPDeviceEnumeratorEvents_SinkHelper();
-                int pdwCookie = 0;
                 // Every add advises a separate sink helper, so each handler has its own connection
                 // and cookie. The helper is advised before its delegate is set. A call arriving in
                 // that gap hits the null check in the sink method and is dropped.
-                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
-                helper.m_dwCookie = pdwCookie;
+                this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                 helper.m_OnEnumProgressDelegate = value;
                 this.m_aEventSinkHelpers.Add(helper);
             }
@@ -191,9 +187,7 @@ namespace SolviRo
                     this.Init();
                 }
                 _IHPDeviceEnumeratorEvents_SinkHelper helper = new _IHPDeviceEnumeratorEvents_SinkHelper();
-                int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
-                helper.m_dwCookie = pdwCookie;
+                this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                 helper.m_OnEnumCompletedDelegate = value;
                 this.m_aEventSinkHelpers.Add(helper);
             }
@@ -340,11 +334,9 @@ namespace SolviRo
 
         private void Init()
         {
-            IConnectionPoint point;
             // Connection point interface ID.
             Guid guid = typeof(_IPrinterInstallationCoreEvents).GUID;
-            this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
-            this.m_ConnectionPoint = point;
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out this.m_ConnectionPoint);
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 
@@ -359,11 +351,9 @@ namespace SolviRo
                     this.Init();
                 }
                 _IPrinterInstallationCoreEvents_SinkHelper helper = new _IPrinterInstallationCoreEvents_SinkHelper();
-                int pdwCookie = 0;
                 // One Advise and cookie per handler. The delegate is set after Advise, and the
                 // sink method's null check covers the gap.
-                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
-                helper.m_dwCookie = pdwCookie;
+                this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                 helper.m_OnDownloadProgressDelegate = value;
                 this.m_aEventSinkHelpers.Add(helper);
             }
@@ -438,9 +428,7 @@ namespace SolviRo
                     this.Init();
                 }
                 _IPrinterInstallationCoreEvents_SinkHelper helper = new _IPrinterInstallationCoreEvents_SinkHelper();
-                int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
-                helper.m_dwCookie = pdwCookie;
+                this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                 helper.m_OnDownloadCompletedDelegate = value;
                 this.m_aEventSinkHelpers.Add(helper);
             }
@@ -577,11 +565,9 @@ namespace SolviRo
 
         private void Init()
         {
-            IConnectionPoint point;
             // Connection point interface ID.
             Guid guid = typeof(_IDeviceEnumeratorEvents).GUID;
-            this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
-            this.m_ConnectionPoint = point;
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out this.m_ConnectionPoint);
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 
@@ -596,11 +582,9 @@ namespace SolviRo
                     this.Init();
                 }
                 _IDeviceEnumeratorEvents_SinkHelper helper = new _IDeviceEnumeratorEvents_SinkHelper();
-                int pdwCookie = 0;
                 // Separate connection per handler. The cookie is kept so removal can cut just this
                 // one.
-                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
-                helper.m_dwCookie = pdwCookie;
+                this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                 helper.m_OnEnumerationProgressDelegate = value;
                 this.m_aEventSinkHelpers.Add(helper);
             }
@@ -675,9 +659,7 @@ namespace SolviRo
                     this.Init();
                 }
                 _IDeviceEnumeratorEvents_SinkHelper helper = new _IDeviceEnumeratorEvents_SinkHelper();
-                int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
-                helper.m_dwCookie = pdwCookie;
+                this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                 helper.m_OnEnumerationCompletedDelegate = value;
                 this.m_aEventSinkHelpers.Add(helper);
             }
@@ -817,11 +799,9 @@ namespace SolviRo
 
         private void Init()
         {
-            IConnectionPoint point;
             // Connection point interface ID.
             Guid guid = typeof(_INetworkInfoEvents).GUID;
-            this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
-            this.m_ConnectionPoint = point;
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out this.m_ConnectionPoint);
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 
@@ -836,11 +816,9 @@ namespace SolviRo
                     this.Init();
                 }
                 _INetworkInfoEvents_SinkHelper helper = new _INetworkInfoEvents_SinkHelper();
-                int pdwCookie = 0;
                 // Each handler is advised on its own. A call arriving before the delegate is set
                 // is dropped by the null check in the sink.
-                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
-                helper.m_dwCookie = pdwCookie;
+                this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                 helper.m_OnNetworkChangedDelegate = value;
                 this.m_aEventSinkHelpers.Add(helper);
             }
@@ -915,9 +893,7 @@ namespace SolviRo
                     this.Init();
                 }
                 _INetworkInfoEvents_SinkHelper helper = new _INetworkInfoEvents_SinkHelper();
-                int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
-                helper.m_dwCookie = pdwCookie;
+                this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                 helper.m_OnInternetConnChangedDelegate = value;
                 this.m_aEventSinkHelpers.Add(helper);
             }
@@ -1047,11 +1023,9 @@ namespace SolviRo
 
         private void Init()
         {
-            IConnectionPoint point;
             // Connection point interface ID.
             Guid guid = typeof(_IHardwareDiagnosticCoreEvents).GUID;
-            this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out point);
-            this.m_ConnectionPoint = point;
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref guid, out this.m_ConnectionPoint);
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 
@@ -1066,9 +1040,7 @@ namespace SolviRo
                     this.Init();
                 }
                 _IHardwareDiagnosticCoreEvents_SinkHelper helper = new _IHardwareDiagnosticCoreEvents_SinkHelper();
-                int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise(helper, out pdwCookie);
-                helper.m_dwCookie = pdwCookie;
+                this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
                 helper.m_OnActionCompletedDelegate = value;
                 this.m_aEventSinkHelpers.Add(helper);
             }
